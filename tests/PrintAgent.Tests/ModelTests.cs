@@ -4,7 +4,7 @@ using PRINETOR.Freight.Model.Geo;
 using PRINETOR.Freight.Model.Printing;
 using Xunit;
 
-namespace PrintAgent.Tests
+namespace AgentTests
 {
     public class ModelTests
     {

@@ -46,6 +46,28 @@ namespace PRINETOR.Print.Core.Helpers
             return ret;
         }
 
+        internal Response GetFile(string url)
+        {
+            var ret = new Response();
+
+            HttpClientHandler handler = new HttpClientHandler
+            {
+                Proxy = Settings.WebProxy
+            };
+
+            using (var client = new HttpClient(handler))
+            {
+                client.DefaultRequestHeaders.Add("X-PRINETOR-Version", Settings.Version);
+                client.DefaultRequestHeaders.Add("X-PRINETOR-Auth", _token);
+
+                var result = client.GetAsync(url).Result;
+                ret.StatusCode = (int)result.StatusCode;
+                ret.File = result.Content.ReadAsByteArrayAsync().Result;
+            }
+
+            return ret;
+        }
+
         private void SetProxy(WebRequest wr)
         {
             if (Settings.WebProxy != null)

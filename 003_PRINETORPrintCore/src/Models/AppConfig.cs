@@ -38,7 +38,7 @@ namespace PRINETOR.Print.Core.Models
                     return;
                 }
 
-                this.Password = Freight.Common.Encryption.Decrypt(value, "");
+                this.Password = Freight.Common.Encryption.Decrypt(value, "ENCRYPTION_KEY_PLACEHOLDER");
             }
         }
 
@@ -73,7 +73,7 @@ namespace PRINETOR.Print.Core.Models
                     return;
                 }
 
-                this.ProxyPassword = Freight.Common.Encryption.Decrypt(value, "");
+                this.ProxyPassword = Freight.Common.Encryption.Decrypt(value, "ENCRYPTION_KEY_PLACEHOLDER");
             }
         }
         public string ProxyDomain { get; set; }

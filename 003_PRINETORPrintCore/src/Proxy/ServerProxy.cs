@@ -418,6 +418,44 @@ namespace PRINETOR.Print.Core.Proxy
             }
         }
 
+        public UpdateInfo Get_VersionInfo()
+        {
+            try
+            {
+                Response result = webClient.GetRequest(basepath + string.Format(ApiPath.CurrentVersion, DateTime.Now.Ticks));
+                if (result.IsSuccessStatusCode)
+                {
+                    return JsonConvert.DeserializeObject<UpdateInfo>(result.Result);
+                }
+
+                throw new ApiException(result.StatusCode.ToString());
+            }
+            catch (Exception ex)
+            {
+                Trace.Write(ex);
+                return null;
+            }
+        }
+
+        public byte[] DownloadFile(string url)
+        {
+            try
+            {
+                Response result = webClient.GetFile(url);
+                if (result.IsSuccessStatusCode)
+                {
+                    return result.File;
+                }
+
+                throw new ApiException(result.StatusCode.ToString());
+            }
+            catch (Exception ex)
+            {
+                Trace.Write(ex);
+                return null;
+            }
+        }
+
         public void PostLocalPrinters()
         {
             try
