@@ -139,10 +139,9 @@ namespace PRINETOR.Print.Core.Helpers
             // each character becomes exactly one byte.
             var dwCount = szString.Length;
             var pBytes = Marshal.StringToCoTaskMemAnsi(szString);
-            SendBytesToPrinter(szPrinterName, pBytes, dwCount);
+            var bSuccess = SendBytesToPrinter(szPrinterName, pBytes, dwCount);
             Marshal.FreeCoTaskMem(pBytes);
-            // The send result is discarded, so this method always returns true.
-            return true;
+            return bSuccess;
         }
 
         #endregion
