@@ -18,6 +18,7 @@ var hub = app.Services.GetRequiredService<IHubContext<PrintHub>>();
 string[] openRoutes = ["/api/printserverconfig/authenticate", "/api/printserverconfig/ping", "/api/printserverconfig/currentversion", "/api/printserverconfig/autoupdatefeed"];
 string[] messages = ["PrintRequest", "ShutdownRequest", "RestartRequest", "UpgradeRequest", "UploadLocalPrintersRequest", "SyncAgentConfigRequest"];
 string BaseUrl(HttpRequest r) => $"{r.Scheme}://{r.Host}";
+string InstallerUrl(HttpRequest r) => BaseUrl(r) + "/stub/installer/" + Path.GetFileName(seed.InstallerFile);
 Agent Me(HttpContext c) => state.AgentOf(c.Request.Headers["X-PRINETOR-Auth"])!;
 
 // The agent's token in X-PRINETOR-Auth: 401 for an unknown one, on every route but the open ones.
@@ -127,7 +128,7 @@ api.MapPost("sendautomaticupdate", (HttpContext c, [Microsoft.AspNetCore.Mvc.Fro
     Me(c).AutomaticUpdateEnabled = enabled;
     return Results.Ok();
 });
-api.MapGet("currentversion", (HttpRequest r) => new { Version = seed.CurrentVersion, InstallerPath = BaseUrl(r) + "/stub/installer" });
+api.MapGet("currentversion", (HttpRequest r) => new { Version = seed.CurrentVersion, InstallerPath = InstallerUrl(r) });
 api.MapGet("AutoUpdateFeed", (HttpRequest r) => Results.Json(BaseUrl(r) + "/stub/feed.xml"));
 
 var queue = app.MapGroup("/api/printserverqueueservice");
@@ -204,9 +205,11 @@ app.MapGet("/stub/state", () =>
 {
     lock (state) return Results.Json(new { state.Agents, state.Jobs, state.LogFiles, state.LogLines, Settings = seed }, new JsonSerializerOptions());
 });
-app.MapGet("/stub/installer", () => Results.File(Path.GetFullPath(seed.InstallerFile, AppContext.BaseDirectory), "application/octet-stream", Path.GetFileName(seed.InstallerFile)));
+app.MapGet("/stub/installer/{name}", (string name) => name == Path.GetFileName(seed.InstallerFile)
+    ? Results.File(Path.GetFullPath(seed.InstallerFile, AppContext.BaseDirectory), "application/octet-stream", name)
+    : Results.NotFound());
 app.MapGet("/stub/feed.xml", (HttpRequest r) => Results.Content(
-    $"<?xml version=\"1.0\" encoding=\"UTF-8\"?><item><version>{seed.CurrentVersion}</version><url>{BaseUrl(r)}/stub/installer</url></item>", "application/xml"));
+    $"<?xml version=\"1.0\" encoding=\"UTF-8\"?><item><version>{seed.CurrentVersion}</version><url>{InstallerUrl(r)}</url></item>", "application/xml"));
 
 app.Run();
 
