@@ -94,15 +94,17 @@ namespace AgentTests
         [Fact]
         public void JobsForAnotherPrinter_OrThatFailToPrint_StayPending()
         {
-            NewSpoolFolder();
+            // No spool folder: the spooler opens no printer.
+            Environment.SetEnvironmentVariable("WINSPOOL_SPOOL_DIR", Path.Combine(Path.GetTempPath(), "no-such-spool"));
             var printerId = RegisterWithPrinter("No Such Queue");
             var foreign = StubServer.Queue(printerId + 1000, text: "^XA^XZ");
-            var failing = StubServer.Queue(printerId, bytes: Png());
+            var failingRaw = StubServer.Queue(printerId, text: "^XA^XZ");
+            var failingPng = StubServer.Queue(printerId, bytes: Png());
 
             new PrintManager().PrintQueued();
 
-            Assert.Equal(JTokenType.Null, StubServer.Job((int)foreign["Id"])["PrintedDT"].Type);
-            Assert.Equal(JTokenType.Null, StubServer.Job((int)failing["Id"])["PrintedDT"].Type);
+            foreach (var job in new[] { foreign, failingRaw, failingPng })
+                Assert.Equal(JTokenType.Null, StubServer.Job((int)job["Id"])["PrintedDT"].Type);
         }
     }
 }
