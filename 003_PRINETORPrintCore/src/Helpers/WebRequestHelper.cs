@@ -41,27 +41,6 @@ namespace PRINETOR.Print.Core.Helpers
                 var result = client.GetAsync(path).Result;
                 ret.StatusCode = (int)result.StatusCode;
                 ret.Result = result.Content.ReadAsStringAsync().Result;
-            }
-
-            return ret;
-        }
-
-        internal Response GetFile(string url)
-        {
-            var ret = new Response();
-
-            HttpClientHandler handler = new HttpClientHandler
-            {
-                Proxy = Settings.WebProxy
-            };
-
-            using (var client = new HttpClient(handler))
-            {
-                client.DefaultRequestHeaders.Add("X-PRINETOR-Version", Settings.Version);
-                client.DefaultRequestHeaders.Add("X-PRINETOR-Auth", _token);
-
-                var result = client.GetAsync(url).Result;
-                ret.StatusCode = (int)result.StatusCode;
                 ret.File = result.Content.ReadAsByteArrayAsync().Result;
             }
 

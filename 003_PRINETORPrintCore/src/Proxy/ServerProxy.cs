@@ -441,7 +441,7 @@ namespace PRINETOR.Print.Core.Proxy
         {
             try
             {
-                Response result = webClient.GetFile(url);
+                Response result = webClient.GetRequest(url);
                 if (result.IsSuccessStatusCode)
                 {
                     return result.File;
