@@ -28,9 +28,12 @@ namespace PRINETOR.Print.MutexManager
             PostMessage((IntPtr)HWND_BROADCAST, WM_SHOWFIRSTINSTANCE, IntPtr.Zero, IntPtr.Zero);
         }
 
+        /// <summary>
+        /// Releases the mutex that Start made; without Start (a /debug run) there is none.
+        /// </summary>
         public static void Stop()
         {
-            mutex.ReleaseMutex();
+            mutex?.ReleaseMutex();
         }
 
         private const int HWND_BROADCAST = 0xffff;
