@@ -18,15 +18,20 @@ namespace PRINETOR.Print.Core
     {
         private static AppConfig config = new AppConfig();
 
+        // The hub's handlers, the timers and the window call in from their own threads: the files
+        // are read and written one caller at a time.
+        private static readonly object fileLock = new object();
+
         public static ServerProxy Proxy { get; private set; }
         public static WebProxy WebProxy { get; private set; }
         public static SimpleModeConfig SimpleModeConfig { get; private set; }
 
         public static void Init()
         {
-            config = File.Exists(FileHelper.ConfigFilePath)
-                ? JsonConvert.DeserializeObject<AppConfig>(File.ReadAllText(FileHelper.ConfigFilePath))
-                : new AppConfig();
+            lock (fileLock)
+                config = File.Exists(FileHelper.ConfigFilePath)
+                    ? JsonConvert.DeserializeObject<AppConfig>(File.ReadAllText(FileHelper.ConfigFilePath))
+                    : new AppConfig();
 
             WebProxy = null;
             if (config.HasProxy)
@@ -41,10 +46,13 @@ namespace PRINETOR.Print.Core
 
         public static void InitSimpleMode()
         {
-            SimpleModeConfig = File.Exists(FileHelper.SimpleModeConfigFilePath)
-                ? JsonConvert.DeserializeObject<SimpleModeConfig>(File.ReadAllText(FileHelper.SimpleModeConfigFilePath))
-                : new SimpleModeConfig();
-            Save(FileHelper.SimpleModeConfigFilePath, SimpleModeConfig);
+            lock (fileLock)
+            {
+                SimpleModeConfig = File.Exists(FileHelper.SimpleModeConfigFilePath)
+                    ? JsonConvert.DeserializeObject<SimpleModeConfig>(File.ReadAllText(FileHelper.SimpleModeConfigFilePath))
+                    : new SimpleModeConfig();
+                Save(FileHelper.SimpleModeConfigFilePath, SimpleModeConfig);
+            }
         }
 
         public static void SaveChanges()
@@ -54,8 +62,11 @@ namespace PRINETOR.Print.Core
 
         private static void Save(string path, object value)
         {
-            Directory.CreateDirectory(FileHelper.DataFolder);
-            File.WriteAllText(path, JsonConvert.SerializeObject(value, Formatting.Indented));
+            lock (fileLock)
+            {
+                Directory.CreateDirectory(FileHelper.DataFolder);
+                File.WriteAllText(path, JsonConvert.SerializeObject(value, Formatting.Indented));
+            }
         }
 
         public static void FetchConfigFromServer()

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Threading.Tasks;
 using Newtonsoft.Json;
 using PRINETOR.Freight.Model.Printing;
 using PRINETOR.Print.Core;
@@ -54,6 +55,18 @@ namespace AgentTests
             Assert.DoesNotContain("proxy-secret", text);
             var readBack = JsonConvert.DeserializeObject<AppConfig>(text);
             Assert.Equal(("token-2", "account-secret", "proxy-secret"), (readBack.AuthToken, readBack.Password, readBack.ProxyPassword));
+        }
+
+        [Fact]
+        public void SettingsFiles_ReadAndWrittenFromSeveralThreadsAtOnce_RaiseNoSharingViolation()
+        {
+            // The hub's handlers, the timers and the window each reach the files from their own thread.
+            Settings.Init();
+            Parallel.For(0, 400, i =>
+            {
+                if (i % 2 == 0) Settings.SaveChanges();
+                else Settings.Init();
+            });
         }
 
         [Fact]
