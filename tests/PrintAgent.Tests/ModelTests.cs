@@ -1,7 +1,10 @@
 using System;
+using System.Threading;
+using System.Threading.Tasks;
 using PRINETOR.Freight.Model;
 using PRINETOR.Freight.Model.Geo;
 using PRINETOR.Freight.Model.Printing;
+using PRINETOR.Print.Model;
 using Xunit;
 
 namespace AgentTests
@@ -37,8 +40,8 @@ namespace AgentTests
             Assert.Equal(Lines("ACME LTD", "ATTN: JO", "TOWER B", "12 MAIN ST", "PONSONBY, AUCKLAND"), longAddress.Label_DeliveryAddress);
             Assert.Equal(Lines("ACME LTD", "ATTN: JO", "TOWER B", "12 MAIN ST", "PONSONBY, AUCKLAND 1011"), longAddress.Label_DeliveryAddress_WithPostCode);
 
-            // A null suburb on an NZ address fails the whole label, which then comes back empty.
-            Assert.Equal("", NzContact(suburb: null).Label_DeliveryAddress);
+            Assert.Equal(Lines("ACME LTD", "12 MAIN ST", "AUCKLAND"), NzContact(suburb: null).Label_DeliveryAddress);
+            Assert.Equal(Lines("ACME LTD", "12 MAIN ST", "AUCKLAND 1011"), NzContact(suburb: null).Label_DeliveryAddress_WithPostCode);
         }
 
         [Fact]
@@ -51,7 +54,7 @@ namespace AgentTests
 
             contact.ContactPerson = "Acme Ltd";
             Assert.Contains(Lines("ACME LTD", "PH: 021 555", "12 MAIN ST"), contact.Label_DeliveryAddress);
-            Assert.Equal("", contact.ContactPerson);
+            Assert.Equal("Acme Ltd", contact.ContactPerson);
 
             contact.PhoneNumber = null;
             Assert.Equal(Lines("ACME LTD", "12 MAIN ST", "PONSONBY", "AUCKLAND"), contact.Label_DeliveryAddress);
@@ -85,10 +88,12 @@ namespace AgentTests
 
             Assert.Equal("ACME LTD, TOWER B\n12 MAIN ST, PONSONBY\nAUCKLAND, NZ", nz.ReturnAddressFormat);
             Assert.Equal("ACME LTD\n12 MAIN ST, AUCKLAND, NZ", NzContact("Auckland").ReturnAddressFormat);
+            Assert.Equal("ACME LTD\n12 MAIN ST, AUCKLAND, NZ", NzContact(suburb: null).ReturnAddressFormat);
             Assert.Equal("ACME LTD\n1 HIGH ST, Camden, LONDON NW1, UNITED KINGDOM", GbContact().ReturnAddressFormat);
 
             Assert.Equal(Lines("ACME LTD", "1 HIGH ST", "CAMDEN", "LONDON NW1", "UNITED KINGDOM"), GbContact().FullAddressInternational);
             Assert.Equal(Lines("ACME LTD", "12 MAIN ST", "AUCKLAND 1011", "NEW ZEALAND"), NzContact("Auckland").FullAddressInternational);
+            Assert.Equal(NzContact("Auckland").FullAddressInternational, NzContact(suburb: null).FullAddressInternational);
             var noPostCode = GbContact();
             noPostCode.Address.PostCode = null;
             Assert.Equal("", noPostCode.FullAddressInternational);
@@ -121,6 +126,25 @@ namespace AgentTests
             Assert.Equal("Burkina FASO", GeoHelper.CountryName_NZPost("Burkina FASO"));
             Assert.Equal("", GeoHelper.CountryName_NZPost("NEW ZEALAND"));
             Assert.Equal("", GeoHelper.CountryName_NZPost(""));
+        }
+
+        [Fact]
+        public void AsyncCollection_MadeOnAThreadWithoutContext_RaisesChangesMadeUnderOne()
+        {
+            var printers = Task.Run(() => new AsyncObservableCollection<string>()).Result;
+            var raised = 0;
+            printers.CollectionChanged += (sender, e) => raised++;
+            Exception error = null;
+            var thread = new Thread(() =>
+            {
+                SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+                try { printers.Add("PDF"); } catch (Exception e) { error = e; }
+            });
+            thread.Start();
+            thread.Join();
+
+            Assert.Null(error);
+            Assert.Equal(1, raised);
         }
 
         [Fact]

@@ -69,8 +69,11 @@ namespace PRINETOR.Freight.Model
             {
                 // An empty StreetNo matches any name, so the name alone is returned. Example: No
                 // "12", Name "12 Main St" gives "12 Main St". No "12", Name "Main St" gives "12
-                // Main St". StartsWith throws if StreetNo is null while StreetName is set.
-                if (!string.IsNullOrEmpty(StreetName) && StreetName.StartsWith(StreetNo))
+                // Main St". A digit right after the number means the name starts with another
+                // number: No "1", Name "10th Ave" gives "1 10th Ave". StartsWith throws if
+                // StreetNo is null while StreetName is set.
+                if (!string.IsNullOrEmpty(StreetName) && StreetName.StartsWith(StreetNo)
+                    && !(StreetName.Length > StreetNo.Length && char.IsDigit(StreetName[StreetNo.Length])))
                 {
                     // street number entered all into name (less common case)
                     return StreetName;

@@ -95,8 +95,8 @@ namespace PRINETOR.Freight.Model
             // city, then country when not NZ; each ends with a line break.
             get
             {
-                // Any exception, such as a null Suburb or City on an NZ address, yields an empty
-                // string rather than a partial label.
+                // Any exception, such as a null City on an NZ address, yields an empty string
+                // rather than a partial label.
                 try
                 {
                     if (Address == null)
@@ -113,14 +113,14 @@ namespace PRINETOR.Freight.Model
 
                     ///// ATTN / PH
 
-                    if (ContactPerson == Name)
-                        ContactPerson = string.Empty;
+                    // A contact that repeats the name is left off the label, and kept as it is.
+                    string contactPerson = ContactPerson == Name ? string.Empty : ContactPerson;
                     // A contact with a phone gives "ATTN: NAME (PHONE)", a contact alone "ATTN:
                     // NAME", a phone alone "PH: PHONE"; with neither, no line is added.
-                    if (!string.IsNullOrEmpty(ContactPerson) && !string.IsNullOrEmpty(PhoneNumber))
-                        lines.Add("ATTN: " + TrimAndUpper(ContactPerson) + " (" + TrimAndUpper(PhoneNumber) + ")");
-                    else if (!string.IsNullOrEmpty(ContactPerson))
-                        lines.Add("ATTN: " + TrimAndUpper(ContactPerson));
+                    if (!string.IsNullOrEmpty(contactPerson) && !string.IsNullOrEmpty(PhoneNumber))
+                        lines.Add("ATTN: " + TrimAndUpper(contactPerson) + " (" + TrimAndUpper(PhoneNumber) + ")");
+                    else if (!string.IsNullOrEmpty(contactPerson))
+                        lines.Add("ATTN: " + TrimAndUpper(contactPerson));
                     else if (!string.IsNullOrEmpty(PhoneNumber))
                         lines.Add("PH: " + TrimAndUpper(PhoneNumber));
 
@@ -136,20 +136,20 @@ namespace PRINETOR.Freight.Model
                     {
                         // With four or more lines already present and distinct suburb and city,
                         // both go on one line to keep the label short; otherwise they take
-                        // separate lines.
-                        if (lines.Count >= 4 && Address.Suburb != Address.City) // trigger two lines if address is longe
+                        // separate lines. Without a suburb the city stands alone.
+                        if (lines.Count >= 4 && !string.IsNullOrEmpty(Address.Suburb) && Address.Suburb != Address.City) // trigger two lines if address is longe
                             lines.Add(Address.Suburb.Trim().ToUpper() + ", " + Address.City.Trim().ToUpper());
                         else // below will be three lines so don't combine suburb/City
                         {
                             // Suburb and city are compared exactly, so a difference only in case
                             // or surrounding spaces still prints both lines.
-                            if (Address.Suburb != Address.City)
+                            if (!string.IsNullOrEmpty(Address.Suburb) && Address.Suburb != Address.City)
                             {
                                 lines.Add(Address.Suburb.Trim().ToUpper());
                                 lines.Add(Address.City.Trim().ToUpper());
                             }
                             else
-                                lines.Add(Address.Suburb.Trim().ToUpper());
+                                lines.Add(Address.City.Trim().ToUpper());
                         }
                     }
                     else
@@ -201,12 +201,11 @@ namespace PRINETOR.Freight.Model
 
                     ///// ATTN / PH
 
-                    if (ContactPerson == Name)
-                        ContactPerson = string.Empty;
-                    if (!string.IsNullOrEmpty(ContactPerson) && !string.IsNullOrEmpty(PhoneNumber))
-                        lines.Add("ATTN: " + TrimAndUpper(ContactPerson) + " (" + TrimAndUpper(PhoneNumber) + ")");
-                    else if (!string.IsNullOrEmpty(ContactPerson))
-                        lines.Add("ATTN: " + TrimAndUpper(ContactPerson));
+                    string contactPerson = ContactPerson == Name ? string.Empty : ContactPerson;
+                    if (!string.IsNullOrEmpty(contactPerson) && !string.IsNullOrEmpty(PhoneNumber))
+                        lines.Add("ATTN: " + TrimAndUpper(contactPerson) + " (" + TrimAndUpper(PhoneNumber) + ")");
+                    else if (!string.IsNullOrEmpty(contactPerson))
+                        lines.Add("ATTN: " + TrimAndUpper(contactPerson));
                     else if (!string.IsNullOrEmpty(PhoneNumber))
                         lines.Add("PH: " + TrimAndUpper(PhoneNumber));
 
@@ -223,18 +222,18 @@ namespace PRINETOR.Freight.Model
                         // Same layout as the label without postcode, but the unformatted PostCode
                         // is appended to the last suburb or city line; a null PostCode leaves a
                         // trailing space.
-                        if (lines.Count >= 4 && Address.Suburb != Address.City) // trigger two lines if address is longe
+                        if (lines.Count >= 4 && !string.IsNullOrEmpty(Address.Suburb) && Address.Suburb != Address.City) // trigger two lines if address is longe
                             lines.Add(Address.Suburb.Trim().ToUpper() + ", " + Address.City.Trim().ToUpper() + " " + Address.PostCode);
                         else
                         {
-                            if (Address.Suburb != Address.City)
+                            if (!string.IsNullOrEmpty(Address.Suburb) && Address.Suburb != Address.City)
                             {
                                 lines.Add(Address.Suburb.Trim().ToUpper());
                                 lines.Add(Address.City.Trim().ToUpper() + " " + Address.PostCode);
                             }
                             else
                             {
-                                lines.Add(Address.Suburb.Trim().ToUpper() + " " + Address.PostCode);
+                                lines.Add(Address.City.Trim().ToUpper() + " " + Address.PostCode);
                             }
                         }
                     }
@@ -285,12 +284,11 @@ namespace PRINETOR.Freight.Model
 
                     ///// ATTN / PH
 
-                    if (ContactPerson == Name)
-                        ContactPerson = string.Empty;
-                    if (!string.IsNullOrEmpty(ContactPerson) && !string.IsNullOrEmpty(PhoneNumber))
-                        lines.Add("ATTN: " + TrimAndUpper(ContactPerson) + " (" + TrimAndUpper(PhoneNumber) + ")");
-                    else if (!string.IsNullOrEmpty(ContactPerson))
-                        lines.Add("ATTN: " + TrimAndUpper(ContactPerson));
+                    string contactPerson = ContactPerson == Name ? string.Empty : ContactPerson;
+                    if (!string.IsNullOrEmpty(contactPerson) && !string.IsNullOrEmpty(PhoneNumber))
+                        lines.Add("ATTN: " + TrimAndUpper(contactPerson) + " (" + TrimAndUpper(PhoneNumber) + ")");
+                    else if (!string.IsNullOrEmpty(contactPerson))
+                        lines.Add("ATTN: " + TrimAndUpper(contactPerson));
                     else if (!string.IsNullOrEmpty(PhoneNumber))
                         lines.Add("PH: " + TrimAndUpper(PhoneNumber));
 
@@ -379,10 +377,10 @@ namespace PRINETOR.Freight.Model
                     staddress += "\n";
                     if (!string.IsNullOrEmpty(Address.StreetAddress))
                         staddress += Address.StreetAddress.Trim().ToUpper() + ", "; ;
-                    // For NZ with distinct suburb and city, the suburb ends its own line before
-                    // "CITY, NZ"; non-NZ addresses use the one-line suburb, city and postcode form
-                    // plus country.
-                    if (Address.Suburb != Address.City && Address.CountryCode == "NZ")
+                    // For NZ with a suburb distinct from the city, the suburb ends its own line
+                    // before "CITY, NZ"; non-NZ addresses use the one-line suburb, city and
+                    // postcode form plus country.
+                    if (!string.IsNullOrEmpty(Address.Suburb) && Address.Suburb != Address.City && Address.CountryCode == "NZ")
                         staddress += Address.Suburb.Trim().ToUpper() + "\n";
 
 
@@ -418,9 +416,9 @@ namespace PRINETOR.Freight.Model
 
                     //2. Street
                     addressb.AppendLine(Address.StreetAddress ?? "");
-                    // Suburb is printed only when it differs from city, exactly compared; a null
-                    // PostCode or City throws and returns empty.
-                    if (Address.Suburb != Address.City)
+                    // Suburb is printed only when set and different from city, exactly compared; a
+                    // null PostCode or City throws and returns empty.
+                    if (!string.IsNullOrEmpty(Address.Suburb) && Address.Suburb != Address.City)
                         addressb.AppendLine(Address.Suburb.Trim());
 
                     //3. city + postcode

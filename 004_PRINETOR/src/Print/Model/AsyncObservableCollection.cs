@@ -11,7 +11,8 @@ namespace PRINETOR.Print.Model
     {
         /// <summary>
         /// Captured once per instance by the field initializer, so the thread that constructs the
-        /// list decides where handlers run.
+        /// list decides where handlers run. A thread with no context captures none, and then
+        /// handlers run on whichever thread changes the list.
         /// </summary>
         private SynchronizationContext _synchronizationContext = SynchronizationContext.Current;
         public AsyncObservableCollection()
@@ -23,14 +24,15 @@ namespace PRINETOR.Print.Model
         }
 
         /// <summary>
-        /// On the capturing context the event is raised synchronously. From any other context it is
-        /// queued with Post, so handlers run later and the caller does not wait.
+        /// On the capturing context, or when none was captured, the event is raised synchronously.
+        /// From any other context it is queued with Post, so handlers run later and the caller does
+        /// not wait.
         /// </summary>
         protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e)
         {
             // Plain reference comparison, so a different context instance on the same thread still
             // takes the Post path.
-            if (SynchronizationContext.Current == _synchronizationContext)
+            if (_synchronizationContext == null || SynchronizationContext.Current == _synchronizationContext)
             {
                 // Execute the CollectionChanged event on the current thread
                 RaiseCollectionChanged(e);
@@ -54,7 +56,7 @@ namespace PRINETOR.Print.Model
         /// </summary>
         protected override void OnPropertyChanged(PropertyChangedEventArgs e)
         {
-            if (SynchronizationContext.Current == _synchronizationContext)
+            if (_synchronizationContext == null || SynchronizationContext.Current == _synchronizationContext)
             {
                 // Execute the PropertyChanged event on the current thread
                 RaisePropertyChanged(e);

@@ -11,16 +11,17 @@ namespace PRINETOR.Freight.Model.Geo
     {
         /// <summary>
         /// Built lazily on the first call to CountryName and then kept for the life of the process.
-        /// It is filled without a lock, so two threads arriving first at the same moment can each
-        /// build a table.
+        /// It is filled under tableLock, so a thread arriving at the same moment waits for the
+        /// whole table rather than reading it half filled.
         /// </summary>
         static Dictionary<string, string> countries;
         /// <summary>
-        /// Built lazily on the first call to CountryName_NZPost, in the same unlocked way. It holds
+        /// Built lazily on the first call to CountryName_NZPost, under the same lock. It holds
         /// codes the general table lacks, such as "AY", "AC", "IC", "KO", "MI", "XE", "CS" and
         /// "WK".
         /// </summary>
         static Dictionary<string, string> countries_nzpost;
+        static readonly object tableLock = new object();
 
 
         /// <summary>
@@ -39,6 +40,7 @@ namespace PRINETOR.Freight.Model.Geo
             // A null table means this is the first call, so the table is filled here. Every key
             // must be unique, because Dictionary.Add throws ArgumentException on a duplicate key
             // and that would fail this first call.
+            lock (tableLock)
             if (countries == null)
             {
                 countries = new Dictionary<string, string>();
@@ -338,6 +340,7 @@ namespace PRINETOR.Freight.Model.Geo
 
             // A null table means this is the first call, so the table is filled here. Each key
             // must be unique, or Add throws and this first call fails.
+            lock (tableLock)
             if (countries_nzpost == null)
             {
                 countries_nzpost = new Dictionary<string, string>();
