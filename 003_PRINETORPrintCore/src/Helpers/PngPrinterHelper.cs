@@ -41,14 +41,15 @@ namespace PRINETOR.Print.Core.Helpers
         }
 
         /// <summary>
-        /// Every call resets the inversion flag and rebuilds the print document, so no page
-        /// settings carry over from an earlier job.
+        /// Every call resets the inversion flag and the page counter and rebuilds the print
+        /// document, so no page settings carry over from an earlier job, even one that failed.
         /// </summary>
         public void Print(List<byte[]> images)
         {
             try
             {
                 InvertImage = false;
+                page = 1;
                 Labels = images;
                 Init();
 
@@ -69,6 +70,7 @@ namespace PRINETOR.Print.Core.Helpers
 
         private void Init()
         {
+            printDocument1?.Dispose();
             printDocument1 = new PrintDocument();
             printDocument1.PrintPage += new PrintPageEventHandler(printDocument1_PrintPage);
             printDocument1.PrinterSettings.PrinterName = LabelPrinter;
@@ -199,7 +201,7 @@ namespace PRINETOR.Print.Core.Helpers
                     {
                         // The gray frame is drawn one unit outside the label area on every side,
                         // so it does not cover the image.
-                        ev.Graphics.DrawRectangle(new Pen(Color.Gray), new Rectangle(landscapeMargin - 1, portraitMargin - 1, (int)(_labelWidthInches * 100) + 1, (int)(_labelHeightInches * 100) + 1));
+                        ev.Graphics.DrawRectangle(Pens.Gray, new Rectangle(landscapeMargin - 1, portraitMargin - 1, (int)(_labelWidthInches * 100) + 1, (int)(_labelHeightInches * 100) + 1));
                     }
 
                     // Pixels are converted to hundredths of an inch, the default Graphics unit.
@@ -222,7 +224,7 @@ namespace PRINETOR.Print.Core.Helpers
                                 {
                                     if (IsPDFPrinter)
                                     {
-                                        ev.Graphics.DrawRectangle(new Pen(Color.Gray), new Rectangle(landscapeMargin - 1, portraitMargin - 1, (int)(_labelWidthInches * 100) + 1, (int)(_labelHeightInches * 100) + 1));
+                                        ev.Graphics.DrawRectangle(Pens.Gray, new Rectangle(landscapeMargin - 1, portraitMargin - 1, (int)(_labelWidthInches * 100) + 1, (int)(_labelHeightInches * 100) + 1));
                                     }
                                     ev.Graphics.DrawImage(image2, landscapeMargin, portraitMargin, (int)(widthResized * 1.0 / resolutionX * 100), (int)(heightResized * 1.0 / resolutionX * 100));
                                 }
@@ -250,11 +252,12 @@ namespace PRINETOR.Print.Core.Helpers
 
 
         /// <summary>
-        /// Clears the references. No unmanaged resources are released here.
+        /// Clears the references and disposes the print document.
         /// </summary>
         public void Dispose()
         {
             Labels = new List<byte[]>();
+            printDocument1?.Dispose();
             printDocument1 = null;
         }
 

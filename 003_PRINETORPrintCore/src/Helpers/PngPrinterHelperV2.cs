@@ -30,6 +30,7 @@ namespace PRINETOR.Print.Core.Helpers
 
         public int GetPrinterDPI()
         {
+            printDocument1?.Dispose();
             printDocument1 = new PrintDocument();
             printDocument1.PrinterSettings.PrinterName = this.LabelPrinter;
             return printDocument1.DefaultPageSettings.PrinterResolution.X;
@@ -45,6 +46,7 @@ namespace PRINETOR.Print.Core.Helpers
             try
             {
                 Labels = images;
+                page = 1;
                 Init();
                 printDocument1.Print();
             }
@@ -72,6 +74,7 @@ namespace PRINETOR.Print.Core.Helpers
 
         private void Init()
         {
+            printDocument1?.Dispose();
             printDocument1 = new PrintDocument();
 
             printDocument1.PrintPage += new PrintPageEventHandler(printDocument1_PrintPage);
@@ -153,7 +156,7 @@ namespace PRINETOR.Print.Core.Helpers
 
                 if (IsPDFPrinter)
                 {
-                    ev.Graphics.DrawRectangle(new Pen(Color.Gray), new Rectangle(x - 1, y - 1,
+                    ev.Graphics.DrawRectangle(Pens.Gray, new Rectangle(x - 1, y - 1,
                         (int)(_labelWidthInches * 100) + 1, (int)(_labelHeightInches * 100) + 1));
                 }
 
@@ -172,7 +175,7 @@ namespace PRINETOR.Print.Core.Helpers
                         {
                             if (IsPDFPrinter)
                             {
-                                ev.Graphics.DrawRectangle(new Pen(Color.Gray), new Rectangle(x - 1, y - 1,
+                                ev.Graphics.DrawRectangle(Pens.Gray, new Rectangle(x - 1, y - 1,
                                     (int)(_labelWidthInches * 100) + 1, (int)(_labelHeightInches * 100) + 1));
                             }
 
@@ -201,6 +204,7 @@ namespace PRINETOR.Print.Core.Helpers
         {
             Labels = new List<byte[]>();
 
+            printDocument1?.Dispose();
             printDocument1 = null;
         }
     }

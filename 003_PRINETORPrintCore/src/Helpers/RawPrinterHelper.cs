@@ -109,7 +109,7 @@ namespace PRINETOR.Print.Core.Helpers
         public static bool SendFileToPrinter(string szPrinterName, string szFileName)
         {
             // Open the file.  
-            var fs = new FileStream(szFileName, FileMode.Open);
+            var fs = new FileStream(szFileName, FileMode.Open, FileAccess.Read);
             // Create a BinaryReader on the file.  
             var br = new BinaryReader(fs);
             // Dim an array of bytes big enough to hold the file's contents.  
