@@ -308,9 +308,9 @@ namespace PRINETOR.Print.PrintAgent
             AutoUpdaterDotNET.AutoUpdater.ApplicationExitEvent += () =>
             {
                 string tempPath = Path.Combine(new System.IO.DirectoryInfo(Application.StartupPath).FullName, "bin");
-                // Moving a directory onto itself does not relocate anything. The call only touches
-                // the folder.
-                if (Directory.Exists(tempPath)) Directory.Move(tempPath, tempPath);// hack until we can be sure the old bin folder has actually been removed by the new install.
+                // Moving a directory onto itself does not relocate anything, and .NET refuses it
+                // with an IOException, which must not keep the new copy from starting.
+                try { if (Directory.Exists(tempPath)) Directory.Move(tempPath, tempPath); } catch (IOException) { }// hack until we can be sure the old bin folder has actually been removed by the new install.
 
                 Process.Start(System.Reflection.Assembly.GetExecutingAssembly().Location);
                 Application.ExitThread();
