@@ -117,8 +117,10 @@ namespace PELDERIX.PrintAgent
                     }
                 }
             }
-            catch
-            { }
+            catch (Exception exp)
+            {
+                Trace.Write(exp);
+            }
 
             return false;
         }
@@ -141,6 +143,7 @@ namespace PELDERIX.PrintAgent
             {
                 Trace.WriteLine("Failed installing new version of Print Agent");
                 Trace.WriteLine(exp.Message);
+                throw;
             }
         }
     }
