@@ -129,9 +129,9 @@ namespace AgentTests
         }
 
         [Fact]
-        public void AsyncCollection_MadeOnAThreadWithoutContext_RaisesChangesMadeUnderOne()
+        public async Task AsyncCollection_MadeOnAThreadWithoutContext_RaisesChangesMadeUnderOne()
         {
-            var printers = Task.Run(() => new AsyncObservableCollection<string>()).Result;
+            var printers = await Task.Run(() => new AsyncObservableCollection<string>());
             var raised = 0;
             printers.CollectionChanged += (sender, e) => raised++;
             Exception error = null;
