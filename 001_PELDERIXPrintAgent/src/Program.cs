@@ -25,7 +25,7 @@ namespace PELDERIX.PrintAgent
                 return;
             }
             
-            if (System.Environment.GetCommandLineArgs() != null && !System.Environment.GetCommandLineArgs().Contains("/silent") && CheckForUpdates())
+            if (Environment.GetCommandLineArgs() != null && !Environment.GetCommandLineArgs().Contains("/silent") && CheckForUpdates())
                 return;
 
             try
@@ -73,7 +73,7 @@ namespace PELDERIX.PrintAgent
             try
             {
                 var traceListener = new AgentTraceListener(Settings.TempFolder + "\\TraceLog-" + DateTime.Today.ToString("yyyy-MM-dd") + ".txt");
-                System.Diagnostics.Trace.Listeners.Add(traceListener);
+                Trace.Listeners.Add(traceListener);
                 
                 Trace.WriteLine("Checking for updates");
                 if (IsAlreadyRunning())
@@ -91,20 +91,20 @@ namespace PELDERIX.PrintAgent
                 int compareVersion = latestVersion.CompareTo(Settings.AppVersion);
                 if (compareVersion == 1)
                 {
-                    var updateInfo = MessageBox.Show("An update to the Print Agent is available. Please take a moment to apply the update.", "Update available", MessageBoxButtons.OKCancel, MessageBoxIcon.Information);
-                    if (updateInfo == DialogResult.OK)
+                    var dialogResult = MessageBox.Show("An update to the Print Agent is available. Please take a moment to apply the update.", "Update available", MessageBoxButtons.OKCancel, MessageBoxIcon.Information);
+                    if (dialogResult == DialogResult.OK)
                     {
                         try
                         {
                             //download
-                            byte[] msiBytes = Settings.Proxy.DownloadFile(versionInfo.InstallerPath);
-                            var path = Settings.TempFolder + "\\PrintAgent_" + versionInfo.Version.ToString() + ".exe";
+                            byte[] installerBytes = Settings.Proxy.DownloadFile(versionInfo.InstallerPath);
+                            var path = Settings.TempFolder + "\\PrintAgent_" + versionInfo.Version + ".exe";
 
                             if (File.Exists(path))
                             {
                                 File.Delete(path);
                             }
-                            File.WriteAllBytes(path, msiBytes);
+                            File.WriteAllBytes(path, installerBytes);
 
                             //execute
                             InstallNewVersion(path);
@@ -131,13 +131,13 @@ namespace PELDERIX.PrintAgent
             return processes.Length > 0;
         }
 
-        static void InstallNewVersion(string msi)
+        static void InstallNewVersion(string installerPath)
         {
             try
             {
                 Trace.WriteLine("Starting update process");
-                var processInfo = new ProcessStartInfo(msi, "/verysilent /tasks:\"desktopicon\"");
-                System.Diagnostics.Process.Start(processInfo);
+                var processInfo = new ProcessStartInfo(installerPath, "/verysilent /tasks:\"desktopicon\"");
+                Process.Start(processInfo);
             }
             catch (Exception exp)
             {
