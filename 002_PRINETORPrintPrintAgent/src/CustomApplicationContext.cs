@@ -65,7 +65,6 @@ namespace PRINETOR.Print.PrintAgent
         {
             // The old HostManager is replaced but not torn down. Its timers and PrintConnection
             // event handlers stay attached, so each restart adds another set.
-            this.hostManager = null!;
             this.hostManager = new HostManager(this.notifyIcon);
             if (hostManager.IsRegistered)
             {
@@ -226,10 +225,10 @@ namespace PRINETOR.Print.PrintAgent
                 var url = new PRINETOR.Print.Core.Proxy.ServerProxy("").Get_AutoUpdatesFeedUrl();
                 if (string.IsNullOrWhiteSpace(url)) return;
 
-                System.Reflection.Assembly? x = null;
+                System.Reflection.Assembly? assembly = null;
                 // The assembly argument is null because InstalledVersion was already set in
                 // InitAutoUpdater.
-                AutoUpdaterDotNET.AutoUpdater.Start(url, x);
+                AutoUpdaterDotNET.AutoUpdater.Start(url, assembly);
             }
             catch (Exception e)
             {
@@ -258,8 +257,8 @@ namespace PRINETOR.Print.PrintAgent
         /// </summary>
         private void mainWindow_Closed(object? sender, EventArgs e)
         {
-            mainWindow = null!;
-            hostManager.MainViewModel = null!;
+            mainWindow = null;
+            hostManager.MainViewModel = null;
         }
 
         private void InitializeContext()
@@ -299,9 +298,9 @@ namespace PRINETOR.Print.PrintAgent
             menuItemCheckUpdates.Click += new System.EventHandler(checkForUpdates_Click);
             notifyIcon.ContextMenuStrip.Items.Add(menuItemCheckUpdates);
 
-            System.Windows.Forms.ToolStripMenuItem showMain = new System.Windows.Forms.ToolStripMenuItem("Exit");
-            showMain.Click += new System.EventHandler(exit_Click);
-            notifyIcon.ContextMenuStrip.Items.Add(showMain);
+            var menuItemExit = new System.Windows.Forms.ToolStripMenuItem("Exit");
+            menuItemExit.Click += new System.EventHandler(exit_Click);
+            notifyIcon.ContextMenuStrip.Items.Add(menuItemExit);
 
             // After the updater installs, this starts a new copy of the executable and ends the
             // current loop. The old instance's mutex is released only after Main returns.
@@ -325,7 +324,7 @@ namespace PRINETOR.Print.PrintAgent
             if (disposing && (components != null))
             {
                 components.Dispose();
-            };
+            }
 
             messageWindow?.Dispose();
         }

@@ -17,11 +17,11 @@ namespace PRINETOR.Print.PrintAgent
     /// </summary>
     public class HostManager
     {
-        private readonly NotifyIcon notifyIcon = null!;
+        private readonly NotifyIcon notifyIcon;
         /// <summary>
         /// Static, so it is shared by every HostManager created through a restart.
         /// </summary>
-        private static DateTime LastFallbackPrintTriggered = System.DateTime.MinValue;
+        private static DateTime LastFallbackPrintTriggered = DateTime.MinValue;
 
         public HostManager(NotifyIcon notifyIcon)
         {
@@ -77,13 +77,13 @@ namespace PRINETOR.Print.PrintAgent
         {
             // On the first tick the clock starts at the current time, so a connected agent waits a
             // full FallBackLoopSecs before its first fallback print.
-            if (LastFallbackPrintTriggered == System.DateTime.MinValue)
-                LastFallbackPrintTriggered = System.DateTime.UtcNow;
+            if (LastFallbackPrintTriggered == DateTime.MinValue)
+                LastFallbackPrintTriggered = DateTime.UtcNow;
 
             if (PrintConnection.CurrentConnectionState != "Connected" ||
-                (System.DateTime.UtcNow.Subtract(LastFallbackPrintTriggered).TotalSeconds) >= Settings.Agent.FallBackLoopSecs) 
+                DateTime.UtcNow.Subtract(LastFallbackPrintTriggered).TotalSeconds >= Settings.Agent.FallBackLoopSecs) 
             {
-                LastFallbackPrintTriggered = System.DateTime.UtcNow;
+                LastFallbackPrintTriggered = DateTime.UtcNow;
                 PrintConnection.OnPrintRequestReceived();
             }
         }
@@ -104,7 +104,7 @@ namespace PRINETOR.Print.PrintAgent
             PrintConnection.Reconnect(force: false);
         }
 
-        public MainViewModel MainViewModel { get; set; } = null!;
+        public MainViewModel MainViewModel { get; set; }
 
         public bool IsRegistered
         {

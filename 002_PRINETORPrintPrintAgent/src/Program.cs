@@ -17,7 +17,7 @@ namespace PRINETOR.Print.PrintAgent
             try
             {
                 // Enable TLS 1.2 and TLS 1.3
-                System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12 | (System.Net.SecurityProtocolType)12288;
+                System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12 | System.Net.SecurityProtocolType.Tls13;
 
                 // One log file per day, named after the start date. A process that runs past
                 // midnight keeps writing to the same file.
@@ -27,7 +27,7 @@ namespace PRINETOR.Print.PrintAgent
                 try { AgentTraceListener.PurgeOldFiles(); } catch { }
 
                 //Don't use the mutex if we are debugging; change the runtime argument in the properties
-                bool isDebugMode = args.Length > 0 && args[0] == ("/debug");
+                bool isDebugMode = args.Length > 0 && args[0] == "/debug";
 
                 // Check for startup argument: /startup means app is starting on system boot
                 bool startedOnSystemStartup = args.Any(a => string.Equals(a, "/startup", StringComparison.OrdinalIgnoreCase));
@@ -38,7 +38,7 @@ namespace PRINETOR.Print.PrintAgent
                     Trace.Write("Second instance detected, broadcasting message to show first instance");
                     SingleInstance.ShowFirstInstance();
                     // Give the first instance a moment to receive and process the message
-                    System.Threading.Thread.Sleep(500);
+                    Thread.Sleep(500);
                     return;
                 }
 
