@@ -16,27 +16,26 @@ namespace PRINETOR.Print.Core.Helpers
 
         public override void Write(string message)
         {
-            LogToDatabase(message);
+            LogToFile(message);
         }
 
         public override void WriteLine(string message)
         {
-            LogToDatabase(message);
+            LogToFile(message);
         }
 
         public override void Write(object o)
         {
             try
             {
-                if (o is Exception)
+                if (o is Exception ex)
                 {
-                    Exception ex = (o as Exception);
-                    LogToDatabase(ParseException(ex));
+                    LogToFile(ParseException(ex));
 
                 }
                 else
                 {
-                    LogToDatabase(o.ToString());
+                    LogToFile(o.ToString());
                 }
             }
             catch
@@ -66,7 +65,7 @@ namespace PRINETOR.Print.Core.Helpers
             return sb.ToString();
         }
 
-        private void LogToDatabase(string message)
+        private void LogToFile(string message)
         {
             try
             {
@@ -84,8 +83,8 @@ namespace PRINETOR.Print.Core.Helpers
         {
             try
             {
-                var directroy = new DirectoryInfo(Settings.TempFolder);
-                var files = directroy.GetFiles("TraceLog-*");
+                var directory = new DirectoryInfo(Settings.TempFolder);
+                var files = directory.GetFiles("TraceLog-*");
 
                 foreach (var file in files)
                 {

@@ -156,18 +156,18 @@ namespace PRINETOR.Print.Core.Helpers
                     var heightResized = 0;
                     // These are pixel limits. At 203 dpi the 6.78 inch width gives 1376 pixels and
                     // the 3.83 inch height gives 777.
-                    var maxHeight = (int)(_labelWidthInches * resolutionX);
-                    var maxWeight = (int)(_labelHeightInches * resolutionX);
+                    var maxWidth = (int)(_labelWidthInches * resolutionX);
+                    var maxHeight = (int)(_labelHeightInches * resolutionX);
 
 
                     //Check resolution of image vs printer size;
-                    if (image.Width > maxHeight)
+                    if (image.Width > maxWidth)
                     {
                         // The image is scaled to fit the width first and then the height, keeping
                         // its aspect ratio. For example, a 2000 x 1000 image becomes 1376 x 688,
                         // which already fits under 777.
-                        var scale = (decimal)(maxHeight * 1.0 / image.Width);
-                        widthResized = maxHeight;
+                        var scale = (decimal)(maxWidth * 1.0 / image.Width);
+                        widthResized = maxWidth;
                         heightResized = (int)(image.Height * scale);
                     }
                     else
@@ -176,10 +176,10 @@ namespace PRINETOR.Print.Core.Helpers
                         heightResized = image.Height;
                     }
 
-                    if (heightResized > maxWeight)
+                    if (heightResized > maxHeight)
                     {
-                        var scale = (decimal)(maxWeight * 1.0 / heightResized);
-                        heightResized = maxWeight;
+                        var scale = (decimal)(maxHeight * 1.0 / heightResized);
+                        heightResized = maxHeight;
                         widthResized = (int)(widthResized * scale);
                     }
 

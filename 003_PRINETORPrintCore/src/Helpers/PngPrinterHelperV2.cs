@@ -15,7 +15,7 @@ namespace PRINETOR.Print.Core.Helpers
         decimal _labelWidthInches = 6.78m;
         decimal _labelHeightInches = 3.83m;
         decimal _a4WidthInches = 11.69m;
-        decimal _a4HeightInches = 08.27m;
+        decimal _a4HeightInches = 8.27m;
 
         List<byte[]> Labels;
 
@@ -52,7 +52,7 @@ namespace PRINETOR.Print.Core.Helpers
             }
             catch
             {
-                throw; ;
+                throw;
             }
         }
 
@@ -121,9 +121,9 @@ namespace PRINETOR.Print.Core.Helpers
             using (MemoryStream ms = new MemoryStream(Labels[page - 1]))
             using (System.Drawing.Image img = System.Drawing.Image.FromStream(ms))
             {
-                int screenResolution = printDocument1.DefaultPageSettings.PrinterResolution.X;
-                int height = (int)printDocument1.DefaultPageSettings.PaperSize.Height;
-                int width = (int)printDocument1.DefaultPageSettings.PaperSize.Width;
+                int printerResolution = printDocument1.DefaultPageSettings.PrinterResolution.X;
+                int height = printDocument1.DefaultPageSettings.PaperSize.Height;
+                int width = printDocument1.DefaultPageSettings.PaperSize.Width;
 
                 int x = 0;
                 int y = 0;
@@ -142,12 +142,12 @@ namespace PRINETOR.Print.Core.Helpers
                     img.RotateFlip(RotateFlipType.Rotate90FlipNone);
                 }
                 // calculate the dimensions of the scaled image to fit the printer page width
-                int printWidth = (int)((width / 100.0) * screenResolution);
-                int printHeight = (int)((height / 100.0) * screenResolution);
+                int printWidth = (int)((width / 100.0) * printerResolution);
+                int printHeight = (int)((height / 100.0) * printerResolution);
 
                 // calculate the scaling factor to maintain aspect ratio
-                double scaleWidth = (double)printWidth / (double)img.Width;
-                double scaleHeight = (double)printHeight / (double)img.Height;
+                double scaleWidth = (double)printWidth / img.Width;
+                double scaleHeight = (double)printHeight / img.Height;
                 double scaleFactor = Math.Min(scaleWidth, scaleHeight);
                 int scaledWidth = (int)(img.Width * scaleFactor);
                 int scaledHeight = (int)(img.Height * scaleFactor);
@@ -161,7 +161,7 @@ namespace PRINETOR.Print.Core.Helpers
                 }
 
                 // draw the scaled image
-                ev.Graphics.DrawImage(img, x, y, (int)((scaledWidth * 1.0) / screenResolution * 100), (int)(scaledHeight * 1.0 / screenResolution * 100));
+                ev.Graphics.DrawImage(img, x, y, (int)((scaledWidth * 1.0) / printerResolution * 100), (int)(scaledHeight * 1.0 / printerResolution * 100));
 
                 if ((IsPreview && IsLabelPrinter) || IsPDFPrinter)
                 {
@@ -179,7 +179,7 @@ namespace PRINETOR.Print.Core.Helpers
                                     (int)(_labelWidthInches * 100) + 1, (int)(_labelHeightInches * 100) + 1));
                             }
 
-                            ev.Graphics.DrawImage(img2, x, y, (int)((scaledWidth * 1.0) / screenResolution * 100), (int)(scaledHeight * 1.0 / screenResolution * 100));
+                            ev.Graphics.DrawImage(img2, x, y, (int)((scaledWidth * 1.0) / printerResolution * 100), (int)(scaledHeight * 1.0 / printerResolution * 100));
 
                         }
                     }

@@ -27,8 +27,7 @@ namespace PRINETOR.Print.Core.Models
                 if (string.IsNullOrEmpty(this.Password))
                     return "";
 
-                var passwordHash = Freight.Common.Encryption.Encrypt(Password, "ENCRYPTION_KEY_PLACEHOLDER");
-                return passwordHash;
+                return Freight.Common.Encryption.Encrypt(Password, "ENCRYPTION_KEY_PLACEHOLDER");
             }
             set
             {
@@ -62,8 +61,7 @@ namespace PRINETOR.Print.Core.Models
                 if (string.IsNullOrEmpty(this.ProxyPassword))
                     return "";
 
-                string PasswordHash = Freight.Common.Encryption.Encrypt(ProxyPassword, "ENCRYPTION_KEY_PLACEHOLDER");
-                return PasswordHash;
+                return Freight.Common.Encryption.Encrypt(ProxyPassword, "ENCRYPTION_KEY_PLACEHOLDER");
             }
             set
             {
