@@ -376,7 +376,7 @@ namespace PRINETOR.Freight.Model
                     // trailing ", " into the suburb or city.
                     staddress += "\n";
                     if (!string.IsNullOrEmpty(Address.StreetAddress))
-                        staddress += Address.StreetAddress.Trim().ToUpper() + ", "; ;
+                        staddress += Address.StreetAddress.Trim().ToUpper() + ", ";
                     // For NZ with a suburb distinct from the city, the suburb ends its own line
                     // before "CITY, NZ"; non-NZ addresses use the one-line suburb, city and
                     // postcode form plus country.
