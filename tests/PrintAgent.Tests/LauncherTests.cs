@@ -12,7 +12,7 @@ namespace AgentTests
         {
             var folder = Path.Combine(Path.GetTempPath(), "launcher-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
-            foreach (var file in Directory.GetFiles(Path.Combine(StubServer.RepoRoot, "001_PELDERIXPrintAgent", "bin", "Debug", "net48")))
+            foreach (var file in Directory.GetFiles(Path.Combine(StubServer.RepoRoot, "PELDERIX.PrintAgent", "bin", "Debug", "net48")))
                 File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
 
             // Each installed agent is a script that notes where it was started from.
